@@ -110,7 +110,7 @@ public class ZipDataDownLoad : MonoBehaviour
             if (Global.isZip)
             {
                 //xml
-                if (File.Exists(dataPath + "/Config.XML"))
+                if (File.Exists(dataPath + "/Config.xml"))
                 {
                     DownLoadUI.SetActive(false);
                     loadingUI.SetActive(true);
