@@ -20,8 +20,8 @@ for (string line; (line = Console.ReadLine()) != null;) {
 static void Print() {
 	string Active(string path) => GameObject.Find(path) ? "on" : "off";
 	if (Application.loadedLevel == 0) {
-		var slider = UnityEngine.Object.FindObjectOfType(typeof(UISlider)) as UISlider;
-		Console.WriteLine($"level 0 | download UI {Active("DownLoadUI")}, slider {slider?.value ?? 0:0.00} | loading UI {Active("LoadingUI")}");
+		var slider = Engine.objects.First(g => g.name == "Slider").GetComponent<UISlider>();
+		Console.WriteLine($"level 0 | download UI {Active("DownLoadUI")}, slider {slider.value:0.00} | loading UI {Active("LoadingUI")}");
 	} else {
 		var scene = UnityEngine.Object.FindObjectOfType(typeof(ScenceManager)) as ScenceManager;
 		var buttons = "UI Root/Camera/Menue/TopMenue/Buttons/";
