@@ -5,7 +5,6 @@ using UnityEngine;
 using Xunit;
 
 public class LoadingTests : Play, IClassFixture<Backend> {
-	static GameObject Object(string name) => Engine.objects.First(g => g.name == name);
 	static string[] Models => Engine.objects.Where(g => g.name.EndsWith("(Clone)")).Select(g => g.name).ToArray();
 	static string[] Files(string folder) => Directory.GetFiles(folder).Select(Path.GetFileName).Order(System.StringComparer.Ordinal).ToArray();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,7 @@ public abstract class Play {
 		Host.Wait();
 	}
 
+	protected static GameObject Object(string name) => Engine.objects.First(g => g.name == name);
 	protected static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
 	protected static string Photo => Find<ScenceManager>().sphereMat.mainTexture.name;
 }
