@@ -2,7 +2,7 @@
 using UnityEngine;
 
 public static class Levels {
-	public static string loader = "ZipDataDownLoad";
+	static string loader;
 
 	public static void Install(string loaderName) {
 		loader = loaderName;

@@ -196,7 +196,7 @@ namespace UnityEngine {
 	}
 
 	public enum KeyCode { Escape }
-	public enum TouchPhase { Began, Moved, Ended }
+	public enum TouchPhase { Moved, Ended }
 
 	public struct Touch {
 		public TouchPhase phase;
