@@ -73,6 +73,8 @@ public class DataDownLoad : MonoBehaviour {
 			filePath = Application.persistentDataPath + "/DownLoadData/"+fileName;
 			Debug.Log(filePath);
 			Global.dataPath = filePath;
+			// Nothing is left to download, so losing focus before the level loads keeps the cache.
+			roomCount = 0;
 			StartCoroutine("ScenceLoad");
 		}
 	}

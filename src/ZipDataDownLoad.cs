@@ -71,10 +71,11 @@ public class ZipDataDownLoad : MonoBehaviour
         headers["Content-Type"] = "application/json;charset=UTF-8";
         WWW www = new WWW(url, bydata, headers);
         yield return www;
-        // The response body is parsed even when the request failed.
+        // A failed request is logged and its body is not parsed.
         if (www.error != null)
         {
             Debug.Log(www.error);
+            yield break;
         }
         unJson(www.text);
     }
@@ -88,11 +89,9 @@ public class ZipDataDownLoad : MonoBehaviour
         // Uses only the first result; an empty Result array throws here.
         JsonData jdItem = jd["Result"];
         string name = (string)jdItem[0]["fileName"];
-        int dirIndex = name.IndexOf('.');
-        // Takes the three characters after the first dot, so "a.zip" gives "zip", but "v1.2.zip"
-        // gives "2.z" and is treated as an image; a name with fewer than three characters after
-        // the dot throws.
-        string type = name.Substring(dirIndex + 1, 3);
+        int dirIndex = name.LastIndexOf('.');
+        // The extension is what follows the last dot, so "v1.2.zip" gives "zip".
+        string type = name.Substring(dirIndex + 1);
         if (type.Equals("zip"))
             Global.isZip = true;
         else
@@ -100,9 +99,8 @@ public class ZipDataDownLoad : MonoBehaviour
 
         name= "http://files.example/images/u3d/" + name;
 
-        // The cache folder name is the two IDs joined with no separator, so shop 1 with apartment
-        // 23 and shop 12 with apartment 3 both map to "123".
-        dataPath = Application.persistentDataPath + "/DownLoadFile/" + shopID + dataID;
+        // The separator keeps shop 1 with apartment 23 and shop 12 with apartment 3 apart.
+        dataPath = Application.persistentDataPath + "/DownLoadFile/" + shopID + "_" + dataID;
         Global.dataPath = dataPath;
 
         if (Directory.Exists(dataPath))
@@ -162,11 +160,11 @@ public class ZipDataDownLoad : MonoBehaviour
              
         }
         yield return www;
-        // The write below still runs after an error, caching whatever bytes arrived, and a later
-        // run then finds that file and treats it as cached.
+        // A failed download is not written, so a later run does not take it as cached.
         if (www.error != null)
         {
             Debug.LogError(www.error);
+            yield break;
         }
 
 
@@ -207,10 +205,10 @@ public class ZipDataDownLoad : MonoBehaviour
                     // and are checked before writing.
                     string entryPath = dataPath + "/" + theEntry.Name;
 
-                    // Empty file names are directory entries. No directories are created, so a
-                    // file inside a subfolder that does not yet exist makes File.Create fail.
+                    // Empty file names are directory entries; a file's folder is created first.
                     if (fileName != string.Empty && IsInsideFolder(dataPath, entryPath))
                     {
+                        Directory.CreateDirectory(dataPath + "/" + directorName);
                         using (FileStream streamWriter = File.Create(entryPath))
                         {
                             int size = 2048;
@@ -273,8 +271,9 @@ public class ZipDataDownLoad : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log(www.error);
+            yield break;
         }
-        // Parsed even when the request failed; a missing ResultStatus makes the cast throw.
+        // A missing ResultStatus makes the cast throw.
         JsonData jd = JsonMapper.ToObject(www.text);
         string resultStatus = (string)jd["ResultStatus"];
         if (resultStatus.Equals("Success"))

@@ -38,10 +38,11 @@ public class ZipDataDownLoadForTest : MonoBehaviour
             yield return new WaitForFixedUpdate();
 
         }
-        // Only logs the error; the bytes are still written and unpacked.
+        // A failed download is logged and nothing is written or unpacked.
         if (www.error != null)
         {
             Debug.LogError(www.error);
+            yield break;
         }
         yield return www;
 
@@ -68,9 +69,10 @@ public class ZipDataDownLoadForTest : MonoBehaviour
                     string entryPath = dataPath + "/" + theEntry.Name;
 
                     // Directory entries are skipped and entries that resolve outside dataPath are
-                    // dropped.
+                    // dropped; a file's folder is created first.
                     if (fileName != string.Empty && IsInsideFolder(dataPath, entryPath))
                     {
+                        Directory.CreateDirectory(dataPath + "/" + directorName);
                         using (FileStream streamWriter = File.Create(entryPath))
                         {
                             int size = 2048;

@@ -18,7 +18,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Equal("living.jpg", Photo);
 		Assert.Equal(new[] { "Sofa(Clone)", "Table(Clone)" }, Models);
-		var folder = dir + "/persistent/DownLoadFile/317";
+		var folder = dir + "/persistent/DownLoadFile/3_17";
 		Assert.Equal(new[] { "Config.xml", "bedroom.jpg", "kitchen.jpg", "living.jpg" }, Files(folder));
 
 		Host.Start("ZipDataDownLoad");
@@ -26,6 +26,22 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 		Host.Run("send Loader SetID 3,17");
 		Host.Run("wait");
 		Assert.Equal((0f, "living.jpg"), (slider.value, Photo));
+
+		// 31,7 joins to the same digits; its design keeps its photo in a folder.
+		Host.Start("ZipDataDownLoad");
+		Host.Run("send Loader SetID 31,7");
+		Host.Run("wait");
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(("studio.jpg", "Desk(Clone)"), (Photo, Models.Single()));
+	}
+
+	[Fact]
+	public void J1_a_photo_the_server_lacks_is_neither_shown_nor_cached() {
+		Host.Start("ZipDataDownLoad");
+		Host.Run("send Loader SetID 5,9");
+		Host.Run("wait");
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Empty(Directory.GetFiles(dir + "/persistent/DownLoadFile/5_9"));
 	}
 
 	[Fact]
@@ -81,7 +97,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 		Host.Run("wait");
 		Assert.Equal(("58.jpg", 1), (Photo, Application.loadedLevel));
 		Assert.Empty(Models);
-		Assert.True(File.Exists(dir + "/persistent/DownLoadFile/58/58.jpg"));
+		Assert.True(File.Exists(dir + "/persistent/DownLoadFile/5_8/58.jpg"));
 	}
 
 	[Fact]
@@ -122,13 +138,14 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	public void J15_the_local_archive_is_unpacked_into_the_test_folder_but_not_an_entry_that_leaves_it() {
 		var archive = Directory.CreateDirectory("C:/Users/Administrator/Desktop/DownLoadTest").FullName + "/DD10.zip";
 		using (var zip = ZipFile.Open(archive, ZipArchiveMode.Create))
-			foreach (var (name, text) in new[] { ("Config.xml", "<Rooms><Room ID=\"0\" Picture=\"a.jpg\" /></Rooms>"), ("a.jpg", "photo"), ("../escape.txt", "out") })
+			foreach (var (name, text) in new[] { ("Config.xml", "<Rooms><Room ID=\"0\" Picture=\"rooms/a.jpg\" /></Rooms>"), ("rooms/a.jpg", "photo"), ("../escape.txt", "out") })
 				using (var writer = new StreamWriter(zip.CreateEntry(name).Open())) writer.Write(text);
 		Directory.CreateDirectory("Assets/test");
 		Host.Start("ZipDataDownLoadForTest");
 		Host.Run("wait");
 		Assert.Equal(("a.jpg", 1), (Photo, Application.loadedLevel));
-		Assert.Equal(new[] { "Config.xml", "a.jpg" }, Files("Assets/test"));
+		Assert.Equal(new[] { "Config.xml" }, Files("Assets/test"));
+		Assert.True(File.Exists("Assets/test/rooms/a.jpg"));
 		Assert.False(File.Exists("Assets/escape.txt"));
 	}
 }
