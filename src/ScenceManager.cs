@@ -49,8 +49,8 @@ public class ScenceManager : MonoBehaviour {
 		Vector3 rot=new Vector3(float.Parse(rotArray[0]),float.Parse(rotArray[1]),float.Parse(rotArray[2]));
 		Vector3 scal=new Vector3(float.Parse(scaleArray[0]),float.Parse(scaleArray[1]),float.Parse(scaleArray[2]));
 		// Name is a path relative to a Resources folder.
-		GameObject tmp=Instantiate(Resources.Load(res),pos,Quaternion.Euler(rot)) as GameObject;
-		tmp.transform.localScale=scal;
+		GameObject model=Instantiate(Resources.Load(res),pos,Quaternion.Euler(rot)) as GameObject;
+		model.transform.localScale=scal;
 	}
 	//重新加载场景以查看其他场景
 	void Restart(string newIDs){

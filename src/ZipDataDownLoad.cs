@@ -248,7 +248,7 @@ public class ZipDataDownLoad : MonoBehaviour
         string fullPath = Path.GetFullPath(target);
         return fullPath.StartsWith(basePath, System.StringComparison.Ordinal);
     }
-    void GetTitle(string roomID)
+    void GetTitle(string apartmentID)
     {
 
         StringBuilder sb = new StringBuilder();
@@ -256,7 +256,7 @@ public class ZipDataDownLoad : MonoBehaviour
         writer.WriteObjectStart();
 
         writer.WritePropertyName("apartmentId");
-        writer.Write(roomID);
+        writer.Write(apartmentID);
         writer.WriteObjectEnd();
         StartCoroutine(GetTitleFormServer("http://api.example/api/CommunityService/getCommunityName", sb.ToString()));
     }
