@@ -9,7 +9,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	static string[] Files(string folder) => Directory.GetFiles(folder).Select(Path.GetFileName).Order(System.StringComparer.Ordinal).ToArray();
 
 	[Fact]
-	public void J1_opens_a_zip_design_with_the_slider_moving_then_serves_it_from_the_cache() {
+	public void opens_a_zip_design_with_the_slider_moving_then_serves_it_from_the_cache() {
 		Host.Start("ZipDataDownLoad");
 		var slider = Object("Slider").GetComponent<UISlider>();
 		Host.Run("send Loader SetID 3,17");
@@ -36,7 +36,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J1_a_photo_the_server_lacks_is_neither_shown_nor_cached() {
+	public void a_photo_the_server_lacks_is_neither_shown_nor_cached() {
 		Host.Start("ZipDataDownLoad");
 		Host.Run("send Loader SetID 5,9");
 		Host.Run("wait");
@@ -45,7 +45,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J2_the_community_name_becomes_the_title_and_an_unknown_apartment_leaves_it() {
+	public void the_community_name_becomes_the_title_and_an_unknown_apartment_leaves_it() {
 		Host.Start("ZipDataDownLoad");
 		Host.Run("send Loader SetID 3,99");
 		Host.Run("wait");
@@ -56,7 +56,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J3_SetRoomID_chooses_the_first_room_and_an_unknown_room_falls_back_to_room_0() {
+	public void SetRoomID_chooses_the_first_room_and_an_unknown_room_falls_back_to_room_0() {
 		Host.Start("ZipDataDownLoad");
 		Host.Run("send Loader SetRoomID 2");
 		Host.Run("send Loader SetID 3,17");
@@ -72,14 +72,14 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J4_textureload_keeps_the_rooms_photo_then_loads_level_1() {
+	public void textureload_keeps_the_rooms_photo_then_loads_level_1() {
 		ShowRoom();
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Equal(File.ReadAllBytes(Global.dataPath + "/a.jpg"), Global.Roomtexture.EncodeToJPG());
 	}
 
 	[Fact]
-	public void J5_the_scene_shows_the_photo_the_title_and_the_rooms_models_where_Config_puts_them() {
+	public void the_scene_shows_the_photo_the_title_and_the_rooms_models_where_Config_puts_them() {
 		Global.RoomID = 1;
 		Global.ApartmentName = "Test Court";
 		ShowRoom();
@@ -89,7 +89,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J6_Restart_goes_back_to_level_0_which_opens_the_new_design_of_one_photo() {
+	public void Restart_goes_back_to_level_0_which_opens_the_new_design_of_one_photo() {
 		Host.Start("ZipDataDownLoad");
 		Host.Run("send Loader SetID 3,17");
 		Host.Run("wait");
@@ -101,7 +101,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J14_DataDownLoad_downloads_the_list_with_the_bar_moving_then_serves_it_from_the_cache() {
+	public void DataDownLoad_downloads_the_list_with_the_bar_moving_then_serves_it_from_the_cache() {
 		Host.Start("DataDownLoad");
 		var bar = Object("Slider").GetComponent<UISlider>();
 		Host.Run("wait");
@@ -114,7 +114,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J14_names_that_leave_the_folder_are_refused() {
+	public void DataDownLoad_refuses_names_that_leave_the_folder() {
 		Host.Start("DataDownLoad");
 		Host.Run("send Loader JData {\"File\":\"../out\",\"FileName\":\"a.jpg,Config.XML\",\"URL\":\"http://media.example:8080/picture/tour/3d\"}");
 		Host.Run("send Loader JData {\"File\":\"01\",\"FileName\":\"../../out.jpg,Config.XML\",\"URL\":\"http://media.example:8080/picture/tour/3d\"}");
@@ -124,7 +124,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J14_losing_focus_mid_download_removes_the_partial_folder_and_regaining_it_loads_again() {
+	public void DataDownLoad_losing_focus_mid_download_removes_the_partial_folder_and_regaining_it_loads_again() {
 		Host.Start("DataDownLoad");
 		Host.Run("focus false");
 		Assert.False(Directory.Exists(dir + "/persistent/DownLoadData/00"));
@@ -135,7 +135,7 @@ public class LoadingTests : Play, IClassFixture<Backend> {
 	}
 
 	[Fact]
-	public void J15_the_local_archive_is_unpacked_into_the_test_folder_but_not_an_entry_that_leaves_it() {
+	public void the_local_archive_is_unpacked_into_the_test_folder_but_not_an_entry_that_leaves_it() {
 		var archive = Directory.CreateDirectory("C:/Users/Administrator/Desktop/DownLoadTest").FullName + "/DD10.zip";
 		using (var zip = ZipFile.Open(archive, ZipArchiveMode.Create))
 			foreach (var (name, text) in new[] { ("Config.xml", "<Rooms><Room ID=\"0\" Picture=\"rooms/a.jpg\" /></Rooms>"), ("rooms/a.jpg", "photo"), ("../escape.txt", "out") })

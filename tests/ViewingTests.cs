@@ -8,7 +8,7 @@ public class ViewingTests : Play {
 	static Color Icon(GameObject marker) => marker.transform.GetChild(0).GetComponent<SpriteRenderer>().color;
 
 	[Fact]
-	public void J7_a_tap_on_a_marker_turns_and_zooms_to_it_and_shows_its_room_and_a_tap_on_the_sky_does_nothing() {
+	public void a_tap_on_a_marker_turns_and_zooms_to_it_and_shows_its_room_and_a_tap_on_the_sky_does_nothing() {
 		ShowRoom();
 		var camera = Object("TouchCamera").GetComponent<Camera>();
 		Host.Run("tap 100 700");
@@ -24,7 +24,7 @@ public class ViewingTests : Play {
 	}
 
 	[Fact]
-	public void J8_a_gaze_held_through_LoadingOn_shows_that_room_and_looking_away_first_resets_the_marker() {
+	public void a_gaze_held_through_LoadingOn_shows_that_room_and_looking_away_first_resets_the_marker() {
 		Global.IsVRMode = true;
 		ShowRoom();
 		var marker = Object("Marker2");
@@ -43,7 +43,7 @@ public class ViewingTests : Play {
 	}
 
 	[Fact]
-	public void J9_the_toggle_flips_the_mode_its_colour_and_the_rig_and_starts_blue_in_headset_mode() {
+	public void the_toggle_flips_the_mode_its_colour_and_the_rig_and_starts_blue_in_headset_mode() {
 		ShowRoom();
 		var label = Object("ToogleISVR").GetComponent<UILabel>();
 		Host.Run(Click + "ToogleISVR");
@@ -57,7 +57,7 @@ public class ViewingTests : Play {
 	}
 
 	[Fact]
-	public void J10_the_back_button_and_the_Android_back_key_call_the_host_activitys_UnityExit() {
+	public void the_back_button_and_the_Android_back_key_call_the_host_activitys_UnityExit() {
 		ShowRoom();
 		Host.Run(Click + "BackButton");
 		Host.Run("key Escape");
@@ -65,7 +65,7 @@ public class ViewingTests : Play {
 	}
 
 	[Fact]
-	public void J11_a_drag_pitches_the_camera_and_yaws_its_parent_slowing_down() {
+	public void a_drag_pitches_the_camera_and_yaws_its_parent_slowing_down() {
 		ShowRoom();
 		var camera = Object("TouchCamera").transform;
 		float Yaw() => MathF.Atan2(camera.parent.forward.x, camera.parent.forward.z);
@@ -79,7 +79,7 @@ public class ViewingTests : Play {
 	}
 
 	[Fact]
-	public void J12_a_double_tap_slides_the_menu_on_and_it_goes_back_after_2_s_or_on_a_tap_on_nothing() {
+	public void a_double_tap_slides_the_menu_on_and_it_goes_back_after_2_s_or_on_a_tap_on_nothing() {
 		ShowRoom();
 		var menu = Object("TopMenue").transform;
 		Vector3 on = new(0, 0, 0), off = new(0, 3, 0);
@@ -106,7 +106,7 @@ public class ViewingTests : Play {
 	}
 
 	[Fact]
-	public void J13_the_UI_height_follows_a_taller_screen_and_stays_720_on_a_wider_one() {
+	public void the_UI_height_follows_a_taller_screen_and_stays_720_on_a_wider_one() {
 		ShowRoom();
 		var root = Object("UI Root").GetComponent<UIRoot>();
 		Host.Run("screen 1024 768");
@@ -116,7 +116,7 @@ public class ViewingTests : Play {
 	}
 
 	[Fact]
-	public void J16_RotateTowarsTest_turns_toward_its_target_at_speed_radians_a_second() {
+	public void RotateTowarsTest_turns_toward_its_target_at_speed_radians_a_second() {
 		Host.Start("ZipDataDownLoad");
 		var turner = new GameObject("Turner").AddComponent<RotateTowarsTest>();
 		(turner.target, turner.speed) = (new GameObject("Target").transform, 1);
